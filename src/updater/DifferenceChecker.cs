@@ -91,7 +91,7 @@ namespace LegacyLauncher.src.updater
 
                 Directories.ForEach(x =>
                 {
-                    if(file.ToLower().Contains(x.ToLower()))
+                    if(file.Replace("/", "\\").ToLower().Contains(x.ToLower()))
                         found = true;
                 });
 

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace LegacyLauncher
+{
+    public partial class App : Application
+    {
+    }
+}
