@@ -1,8 +1,11 @@
 using LegacyLauncher.src.state;
 using LegacyLauncher.src.util;
 using System;
+using System.ComponentModel;
+using System.Configuration;
 using System.Net.NetworkInformation;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -32,6 +35,15 @@ namespace LegacyLauncher.src.controls.titleBar
             InitializeComponent();
 
             UpdateAboutTextBlock();
+
+            if (!DesignerProperties.GetIsInDesignMode(this))
+            {
+                new Thread(() =>
+                {
+                    if (PingHost(ConfigurationManager.AppSettings["LoginServer"]))
+                        LoginServerImage = ImageUtil.FindResource("connected_true.png").UriSource;
+                }) { IsBackground = true }.Start();
+            }
         }
         
         private void UpdateAboutTextBlock()

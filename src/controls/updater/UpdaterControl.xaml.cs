@@ -1,6 +1,10 @@
+using LegacyLauncher.Language;
+using LegacyLauncher.src.util;
 using System.ComponentModel;
 using System.Configuration;
+using System.Diagnostics;
 using System.Threading;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace LegacyLauncher.src.controls.updater
@@ -22,8 +26,17 @@ namespace LegacyLauncher.src.controls.updater
 
             if (!DesignerProperties.GetIsInDesignMode(this))
             {
-                new Thread(() => Updater.Update(ConfigurationManager.AppSettings["UpdateServer"])) { IsBackground = true }.Start();
+                new Thread(() =>
+                {
+                    Updater.Update(ConfigurationManager.AppSettings["UpdateServer"]);
+                    Dispatcher.Invoke(() => playButton.IsEnabled = true);
+                }) { IsBackground = true }.Start();
             }
+        }
+
+        private void playButton_Click(object sender, RoutedEventArgs e)
+        {
+            Process.Start(FileUtil.GetGameDirectory() + "\\MMO.exe", "-culture=" + LanguagePersistence.LoadLanguage().Code);
         }
     }
 }
