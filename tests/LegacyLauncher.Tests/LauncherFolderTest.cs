@@ -10,7 +10,7 @@ using Xunit;
 namespace LegacyLauncher.Tests
 {
     /// <summary>
-    /// The launcher folder is the test output folder (FileUtil); a served folder is made with stubs/patch-server.
+    /// The launcher folder is the one the launcher is loaded from (FileUtil), emptied around each test; a served folder is made with stubs/patch-server.
     /// </summary>
     public class LauncherFolderTest : IDisposable
     {
