@@ -6,7 +6,7 @@ namespace LegacyLauncher.Language
 {
     public static class LanguagePersistence
     {
-        private const string languageFile = "language.txt";
+        private static string LanguageFile => FileUtil.GetLauncherDirectory() + "\\language.txt";
 
         public static List<GameLanguage> Languages = new List<GameLanguage>
         {
@@ -17,15 +17,14 @@ namespace LegacyLauncher.Language
 
         public static GameLanguage LoadLanguage()
         {
-            FileInfo file = new FileInfo(FileUtil.GetLauncherDirectory() + "\\" + languageFile);
-            string code = file.Exists ? File.ReadAllText(file.FullName).Trim() : string.Empty;
+            string code = File.Exists(LanguageFile) ? File.ReadAllText(LanguageFile).Trim() : string.Empty;
 
             return Languages.Find(x => x.Code == code) ?? Languages[0];
         }
 
         public static void SaveLangauge(GameLanguage language)
         {
-            File.WriteAllText(FileUtil.GetLauncherDirectory() + "\\" + languageFile, language.Code);
+            File.WriteAllText(LanguageFile, language.Code);
         }
     }
 }

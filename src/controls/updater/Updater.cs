@@ -42,14 +42,13 @@ namespace LegacyLauncher.src.controls.updater
             {
                 StateManager.State = LauncherState.LOAD_REMOTE_FILE_LIST;
                 RemoteFileList remoteFileList = new RemoteFileList(httpAddress + "filelist.xml");
-                List<HashedFileInfo> missingFiles = DifferenceChecker.FindMissingFiles(remoteFileList.RemoteFiles, new FileChain().LocalFiles);
+                List<HashedFileInfo> missingFiles;
 
                 // FileUpdater deletes a local file whose hash differs and leaves its download to the next pass
-                while (missingFiles.Count > 0)
+                while ((missingFiles = DifferenceChecker.FindMissingFiles(remoteFileList.RemoteFiles, new FileChain().LocalFiles)).Count > 0)
                 {
                     StateManager.State = versionChecker.LocalVersion == "-1" ? LauncherState.INSTALL : LauncherState.PATCH;
                     new FileUpdater(httpAddress, missingFiles, remoteFileList);
-                    missingFiles = DifferenceChecker.FindMissingFiles(remoteFileList.RemoteFiles, new FileChain().LocalFiles);
                 }
 
                 versionChecker.UpdateLocalVersion();
