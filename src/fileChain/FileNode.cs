@@ -19,7 +19,7 @@ namespace LegacyLauncher.src.fileChain
 
         private void Discover(FileInfo file)
         {
-            string path = file.FullName.Replace("/", "\\").Substring(FileUtil.GetGameDirectory().Replace("/", "\\").Length);
+            string path = file.FullName.Replace("/", "\\").Substring(FileUtil.GetGameDirectory().Replace("/", "\\").Length + 1);
 
             using (SHA256 sha256 = SHA256.Create())
             using (FileStream stream = file.OpenRead())

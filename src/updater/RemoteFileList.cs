@@ -69,7 +69,7 @@ namespace LegacyLauncher.src.updater
             foreach (XElement fileElement in xmlDocument.Descendants("File"))
             {
                 string path = null;
-                int size = -1;
+                long size = -1;
                 string hash = null;
 
                 foreach (XElement parsedElement in fileElement.Descendants())
@@ -80,7 +80,7 @@ namespace LegacyLauncher.src.updater
                             path = parsedElement.Value;
                             break;
                         case "Size":
-                            size = int.Parse(parsedElement.Value);
+                            size = long.Parse(parsedElement.Value);
                             break;
                         case "Hash":
                             hash = parsedElement.Value;

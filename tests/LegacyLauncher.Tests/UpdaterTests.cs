@@ -44,19 +44,21 @@ namespace LegacyLauncher.Tests
         }
 
         [Fact]
-        public void FileListSkipsIncompleteEntriesAndFindsTheSameHash()
+        public void FileListSkipsIncompleteEntriesReadsSizesOver2GBAndFindsTheSameHash()
         {
             string list = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             File.WriteAllText(list, "<FileList>" +
-                @"<File><Path>\MMO\a.pak</Path><Size>3</Size><Hash>ABC</Hash></File>" +
-                @"<File><Path>\MMO\b.pak</Path><Size>3</Size><Hash>ABC</Hash></File>" +
-                @"<File><Path>\MMO\c.pak</Path><Size>3</Size></File>" +
+                @"<File><Path>MMO\a.pak</Path><Size>3</Size><Hash>ABC</Hash></File>" +
+                @"<File><Path>MMO\b.pak</Path><Size>3</Size><Hash>ABC</Hash></File>" +
+                @"<File><Path>MMO\c.pak</Path><Size>3</Size></File>" +
+                @"<File><Path>MMO\d.pak</Path><Size>3000000000</Size><Hash>DEF</Hash></File>" +
                 "</FileList>");
 
             RemoteFileList remoteFileList = new RemoteFileList(new Uri(list).AbsoluteUri);
 
-            Assert.Equal(2, remoteFileList.RemoteFiles.Count);
-            Assert.Equal(@"\MMO\b.pak", remoteFileList.FindMatchingHash(remoteFileList.RemoteFiles[0]).Path);
+            Assert.Equal(3, remoteFileList.RemoteFiles.Count);
+            Assert.Equal(3000000000, remoteFileList.RemoteFiles[2].Size);
+            Assert.Equal(@"MMO\b.pak", remoteFileList.FindMatchingHash(remoteFileList.RemoteFiles[0]).Path);
         }
 
         [Fact]
@@ -68,7 +70,7 @@ namespace LegacyLauncher.Tests
 
             Assert.Equal(2, localFiles.Count);
             Assert.Contains(localFiles, x => x.ToString() ==
-                new HashedFileInfo(@"\MMO\Content\Paks\MMO.pak", 6, "5891B5B522D5DF086D0FF0B110FBD9D21BB4FC7163AF34D08286A2E846F6BE03").ToString());
+                new HashedFileInfo(@"MMO\Content\Paks\MMO.pak", 6, "5891B5B522D5DF086D0FF0B110FBD9D21BB4FC7163AF34D08286A2E846F6BE03").ToString());
         }
 
         [Fact]
@@ -84,25 +86,32 @@ namespace LegacyLauncher.Tests
 
             List<HashedFileInfo> missingFiles = DifferenceChecker.FindMissingFiles(remoteFileList.RemoteFiles, new FileChain().LocalFiles);
 
-            Assert.Equal(@"\MMO\Content\Paks\MMO.pak", Assert.Single(missingFiles).Path);
+            Assert.Equal(@"MMO\Content\Paks\MMO.pak", Assert.Single(missingFiles).Path);
             Assert.False(File.Exists(Path.Combine(GameDirectory, "MMO/Old.pak")));
             Assert.True(File.Exists(Path.Combine(GameDirectory, "MMO/Saved/Player.sav")));
         }
 
         [Fact]
-        public void FileWithoutItsOwnArchiveIsInstalledFromOneWithTheSameHash()
+        public void FileUpdaterKeepsFilesInPlaceReplacesChangedOnesAndInstallsFromTheSameHash()
         {
             string server = MakePatchFolder("1.0", new Dictionary<string, string>
             {
                 { "MMO/a.pak", "same" },
-                { "MMO/b.pak", "same" }
+                { "MMO/b.pak", "same" },
+                { "MMO/c.pak", "new" },
+                { "MMO/d.pak", "kept" }
             });
             File.Delete(new Uri(server + "game/MMO/b.pak.7z").LocalPath);
+            WriteFiles(GameDirectory, new Dictionary<string, string> { { "MMO/c.pak", "old" }, { "MMO/d.pak", "kept" } });
+            DateTime written = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            File.SetLastWriteTimeUtc(Path.Combine(GameDirectory, "MMO/d.pak"), written);
             RemoteFileList remoteFileList = new RemoteFileList(server + "filelist.xml");
 
             new FileUpdater(server, remoteFileList.RemoteFiles, remoteFileList);
 
             Assert.Equal("same", File.ReadAllText(Path.Combine(GameDirectory, "MMO/b.pak")));
+            Assert.Equal("new", File.ReadAllText(Path.Combine(GameDirectory, "MMO/c.pak")));
+            Assert.Equal(written, File.GetLastWriteTimeUtc(Path.Combine(GameDirectory, "MMO/d.pak")));
         }
 
         [Fact]

@@ -44,7 +44,7 @@ namespace LegacyLauncher.src.controls.updater
                 RemoteFileList remoteFileList = new RemoteFileList(httpAddress + "filelist.xml");
                 List<HashedFileInfo> missingFiles;
 
-                // FileUpdater deletes a local file whose hash differs and leaves its download to the next pass
+                // Checks the game folder again after each pass until no file is missing
                 while ((missingFiles = DifferenceChecker.FindMissingFiles(remoteFileList.RemoteFiles, new FileChain().LocalFiles)).Count > 0)
                 {
                     StateManager.State = versionChecker.LocalVersion == "-1" ? LauncherState.INSTALL : LauncherState.PATCH;

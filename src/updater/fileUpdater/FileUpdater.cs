@@ -23,7 +23,7 @@ namespace LegacyLauncher.src.updater.fileUpdater
 
         private void DownloadMissingData(List<HashedFileInfo> missingFiles, string baseHttpPath)
         {
-            string fileName = FileUtil.GetLauncherDirectory() + "\\" + GameFolder;
+            string fileName = FileUtil.GetLauncherDirectory() + "\\" + GameFolder + "\\";
 
             missingFiles.ForEach(missingFile => {
 
@@ -50,6 +50,7 @@ namespace LegacyLauncher.src.updater.fileUpdater
                         }
                     } else {
                         file.Delete();
+                        fileDownloader.SetupMissingFile(missingFile);
                     }
                 }
                 else
