@@ -22,7 +22,7 @@ namespace LegacyLauncher.Language
             return Languages.Find(x => x.Code == code) ?? Languages[0];
         }
 
-        public static void SaveLangauge(GameLanguage language)
+        public static void SaveLanguage(GameLanguage language)
         {
             File.WriteAllText(LanguageFile, language.Code);
         }

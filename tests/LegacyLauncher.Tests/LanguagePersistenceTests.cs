@@ -11,7 +11,7 @@ namespace LegacyLauncher.Tests
             Assert.Equal("en", LanguagePersistence.LoadLanguage().Code);
 
             GameLanguage deutsch = LanguagePersistence.Languages.Find(x => x.Code == "de");
-            LanguagePersistence.SaveLangauge(deutsch);
+            LanguagePersistence.SaveLanguage(deutsch);
 
             Assert.Same(deutsch, LanguagePersistence.LoadLanguage());
         }

@@ -28,7 +28,7 @@ namespace LegacyLauncher.src.controls.language
 
                 if (language.IsEnabled)
                 {
-                    LanguagePersistence.SaveLangauge(language);
+                    LanguagePersistence.SaveLanguage(language);
                     return;
                 }
 
