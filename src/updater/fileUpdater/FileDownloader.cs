@@ -201,8 +201,8 @@ namespace LegacyLauncher.src.updater.fileUpdater
                 }
 
                 // Remove the archive
-                FileInfo archive2 = new FileInfo(fileName + ".7z");
-                archive2.Delete();
+                FileInfo archiveFile = new FileInfo(fileName + ".7z");
+                archiveFile.Delete();
 
                 lock (InstalledFiles)
                 {
