@@ -134,7 +134,7 @@ namespace LegacyLauncher.src.updater.fileUpdater
         {
             // Download the file
             string address = BuildAddress(missingFile);
-            string fileName = FileUtil.GetLauncherDirectory() + "\\Game\\" + missingFile.Path.Replace("/", "\\");
+            string fileName = FileUtil.GetLauncherDirectory() + "\\" + GameFolder + "\\" + missingFile.Path.Replace("/", "\\");
            
             // Create the local directory if it does not exist
             DirectoryInfo directoryInfo = new DirectoryInfo(FileUtil.StripFileName(fileName));
