@@ -17,7 +17,7 @@ namespace LegacyLauncher.src.updater
         /// <param name="remoteFiles">The list of remote files</param>
         /// <param name="localFiles">The list of local files</param>
         /// <returns>A list of files that we need to download</returns>
-        public static List<RemoteFileList.HashedFileInfo> FindMissingFiles(List<RemoteFileList.HashedFileInfo> remoteFiles, List<RemoteFileList.HashedFileInfo> localFiles)
+        public static List<HashedFileInfo> FindMissingFiles(List<HashedFileInfo> remoteFiles, List<HashedFileInfo> localFiles)
         {
             Updater.ChangeProgressBarText("Checking which files are missing.");
 

@@ -65,7 +65,7 @@ namespace LegacyLauncher.src.updater
 
             if (fileInput != string.Empty)
             {
-                LocalVersion = util.MelraLioEncoder.Decode(fileInput);
+                LocalVersion = MelraLioEncoder.Decode(fileInput);
             }
             else
             {
@@ -86,7 +86,7 @@ namespace LegacyLauncher.src.updater
             {
                 using (StreamWriter sw = VersionFile.AppendText())
                 {
-                    var encodedVersion = util.MelraLioEncoder.encode(RemoteVersion);                
+                    var encodedVersion = MelraLioEncoder.encode(RemoteVersion);                
 
                     sw.WriteLine(encodedVersion);
                     sw.Close();

@@ -11,7 +11,7 @@ using System.Windows.Controls;
 
 namespace LegacyLauncher.src.controls.titleBar
 {
-    public partial class TitleBarControl : UserControl, System.ComponentModel.INotifyPropertyChanged
+    public partial class TitleBarControl : UserControl, INotifyPropertyChanged
     {
         public Uri LoginServerImage
         {
@@ -91,11 +91,11 @@ namespace LegacyLauncher.src.controls.titleBar
             return pingable;
         }
 
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         protected void OnPropertyChanged([CallerMemberName] string name = null)
         {
-            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
         #endregion
     }
