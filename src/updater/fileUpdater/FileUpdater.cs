@@ -43,7 +43,7 @@ namespace LegacyLauncher.src.updater.fileUpdater
                     if (node.Equals(missingFile))
                     {
                         // Remove the archive
-                        FileInfo archive = new FileInfo(FileUtil.GetLauncherDirectory() + "\\" + GameFolder + "\\" + missingFile.Path.Replace("/", "\\") + ".7z");
+                        FileInfo archive = new FileInfo(fileName + missingFile.Path.Replace("/", "\\") + ".7z");
                         if (archive.Exists)
                         {
                             archive.Delete();
